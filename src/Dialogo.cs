@@ -1,0 +1,5 @@
+[System.Serializable]
+public class Dialogo
+{
+    public string textoDelDialogo;
+}
