@@ -51,6 +51,9 @@ namespace UnityEngine
 
         string Actual => actual ??= runtimeAnimatorController?.inicial;
 
+        /// <summary>The current state's name, for the host to print.</summary>
+        public string estadoActual => Actual;
+
         RuntimeAnimatorController.Clip Clip =>
             Actual != null && runtimeAnimatorController.estados.TryGetValue(Actual, out var clip) ? clip : null;
 

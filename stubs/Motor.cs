@@ -30,7 +30,7 @@ namespace UnityEngine
         public static void CargarEscena(int indice)
         {
             escenaPendiente = -1;
-            foreach (GameObject g in escena) Marcar(g);
+            foreach (GameObject g in escena.ToList()) Marcar(g);
             escena.Clear();
             rutinas.Clear();
             invocaciones.Clear();

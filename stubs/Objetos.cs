@@ -55,6 +55,7 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
+        public T[] GetComponents<T>() => components.OfType<T>().ToArray();
 
         public static GameObject Find(string name) => Motor.Vivos().FirstOrDefault(g => g.name == name);
         public static GameObject FindGameObjectWithTag(string tag) => Motor.Vivos().FirstOrDefault(g => g.tag == tag);
