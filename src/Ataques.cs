@@ -85,10 +85,10 @@ public class Ataques : MonoBehaviour
             estadisticas.RestarAguante(costeHacha);
         }
 
-        // The zone is chosen from the crouch flag, and the two transforms are swapped between the
-        // crouched and standing cases.
-        Transform zI = player.agachado ? zonaDeImpacto : zonaDeImpacto_agachado;
-        Transform zD = player.agachado ? zonaDeImpactoB : zonaDeImpacto_agachadoB;
+        // The zone is chosen from the crouch flag: the crouched circles while crouching, the standing
+        // ones otherwise.
+        Transform zI = player.agachado ? zonaDeImpacto_agachado : zonaDeImpacto;
+        Transform zD = player.agachado ? zonaDeImpacto_agachadoB : zonaDeImpactoB;
 
         Collider2D[] objetosGolpeados = Physics2D.OverlapCircleAll(zI.position, hitRadius, capaDeEnemigos);
         Collider2D[] objetosGolpeadosB = Physics2D.OverlapCircleAll(zD.position, hitRadius, capaDeEnemigos);
@@ -100,7 +100,7 @@ public class Ataques : MonoBehaviour
             {
                 if (detectados.Contains(objeto))
                 {
-                    return;
+                    continue;
                 }
                 else
                 {
@@ -118,7 +118,7 @@ public class Ataques : MonoBehaviour
             {
                 if (detectados.Contains(objeto))
                 {
-                    return;
+                    continue;
                 }
                 else
                 {
@@ -136,7 +136,7 @@ public class Ataques : MonoBehaviour
             {
                 if (detectados.Contains(objeto))
                 {
-                    return;
+                    continue;
                 }
                 else
                 {
@@ -153,7 +153,7 @@ public class Ataques : MonoBehaviour
             {
                 if (detectados.Contains(objeto))
                 {
-                    return;
+                    continue;
                 }
                 else
                 {

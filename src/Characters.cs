@@ -210,6 +210,7 @@ public class Characters : MonoBehaviour
 
     void Detenerse()
     {
+        Frenar();
     }
     #endregion
 
@@ -563,12 +564,11 @@ public class Characters : MonoBehaviour
 
         foreach (Collider2D objeto in objetos)
         {
-            // This uses return, not continue: the first collider that is not the player, or a
-            // repeated one, ends the whole method, including the objetosB loop.
-            if (objeto.tag != "Player") return;
+            // A collider that is not the player, or a repeated one, is skipped and the loops go on.
+            if (objeto.tag != "Player") continue;
             // A collider inside both impact circles is damaged only once, because the list is
             // shared between the two loops.
-            if (listaColisiones.Contains(objeto)) return;
+            if (listaColisiones.Contains(objeto)) continue;
             listaColisiones.Add(objeto);
 
             objeto.GetComponent<Estadisticas>().TakeDamage(dañoEnemigo, true, false, objeto.transform.position, transform.position);
@@ -580,8 +580,8 @@ public class Characters : MonoBehaviour
 
         foreach (Collider2D objeto in objetosB)
         {
-            if (objeto.tag != "Player") return;
-            if (listaColisiones.Contains(objeto)) return;
+            if (objeto.tag != "Player") continue;
+            if (listaColisiones.Contains(objeto)) continue;
             listaColisiones.Add(objeto);
 
             objeto.GetComponent<Estadisticas>().TakeDamage(dañoEnemigo, true, false, objeto.transform.position, transform.position);
@@ -692,10 +692,9 @@ public class Characters : MonoBehaviour
 
     void ActualizarBarra()
     {
-        // Integer arithmetic: the division truncates before the float conversion. With vidaActual
-        // 50 and vidaMaxima 120, 50*100/120 gives 41, so the bar shows 0.41 rather than 0.4166.
+        // Float arithmetic, so a small share left still shows: 1 of 120 gives 0.0083, not 0.
         // Negative health gives a negative percentage, which is then clamped to zero.
-        float targetValue = vidaActual * 100 / vidaMaxima;
+        float targetValue = vidaActual * 100f / vidaMaxima;
         if (targetValue < 0f) targetValue = 0f;
         Vector3 targetScale = new Vector3(targetValue / 100f, nivelDeBarra.transform.localScale.y, nivelDeBarra.transform.localScale.z);
         nivelDeBarra.transform.localScale = targetScale;
@@ -750,7 +749,7 @@ public class Characters : MonoBehaviour
         transform.localScale = orientacionInicial;
         estado = estadoInicial;
         gameObject.tag = "Enemy";
-        
+        cajaDeContacto.tag = "Enemy";
     }
 
     public IEnumerator MostrarBarra(float time)

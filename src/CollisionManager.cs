@@ -64,7 +64,8 @@ public class CollisionManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Revives every object currently tagged "EnemyDead", wherever it is in the scene.
+    /// Revives every character currently tagged "EnemyDead", wherever it is in the scene. Dead
+    /// enemies' contact boxes carry the tag too and are passed over.
     /// </summary>
     public void RevivirEnemigos()
     {
@@ -72,7 +73,8 @@ public class CollisionManager : MonoBehaviour
 
         foreach (var d in deadTag)
         {
-            d.GetComponent<Characters>().Revivir();
+            Characters personaje = d.GetComponent<Characters>();
+            if (personaje != null) personaje.Revivir();
         }
     }
     

@@ -100,7 +100,7 @@ public class Estadisticas : MonoBehaviour
 
     /// <summary>
     /// Adds indiceRegeneracion every 0.025 s, so an index of 1 restores about 40 stamina per
-    /// second. The total is not clamped to aguanteMax.
+    /// second. The total is kept between 0 and aguanteMax.
     /// </summary>
     IEnumerator RegenerarAguante(float s)
     {
@@ -110,7 +110,7 @@ public class Estadisticas : MonoBehaviour
 
         do
         {
-            aguanteActual += indiceRegeneracion;
+            aguanteActual = Mathf.Clamp(aguanteActual + indiceRegeneracion, 0, aguanteMax);
 
             yield return new WaitForSeconds(0.025f);
 
@@ -148,7 +148,7 @@ public class Estadisticas : MonoBehaviour
             SoundManager.CrearSonido(sonidos[1], transform.position, false);
         }
 
-        else if(cubriendo && aguanteActual <= aguanteMinimo || !cubriendo)
+        else
         {
             SoundManager.CrearSonido(sonidos[2], transform.position, false);
             // Health always drops by exactly 1, whatever the damage value is.
