@@ -39,6 +39,14 @@ public abstract class PruebaDelNivel
 
     protected static void Colocar(Component c, float x, float y = 0.9f) => c.transform.position = new Vector3(x, y);
 
+    /// <summary>The skeleton's blow, its event AtaqueEnemigo, from one unit to the hero's right.</summary>
+    protected void GolpeDelEsqueleto()
+    {
+        Colocar(esqueleto, heroe.transform.position.x + 1f, heroe.transform.position.y);
+        Evento(esqueleto, "AtaqueEnemigo");
+        Colocar(esqueleto, 10f);
+    }
+
     /// <summary>Reads a private field, as the inspector shows it.</summary>
     protected static object Campo(object objeto, string nombre)
     {
