@@ -12,10 +12,10 @@ namespace UnityEngine
     {
         public Vector2 velocity;
         public float gravityScale = 1f;
-        public float mass = 1f;
 
+        /// <summary>A body of mass 1: an impulse changes the velocity at once.</summary>
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force) =>
-            velocity += force * ((mode == ForceMode2D.Impulse ? 1f : Time.deltaTime) / mass);
+            velocity += force * (mode == ForceMode2D.Impulse ? 1f : Time.deltaTime);
     }
 
     internal struct Caja
@@ -73,8 +73,6 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider;
-        public Vector2 point;
-        public float distance;
         public static implicit operator bool(RaycastHit2D hit) => hit.collider;
     }
 
@@ -85,15 +83,11 @@ namespace UnityEngine
         static readonly bool[,] capasIgnoradas = new bool[32, 32];
         static HashSet<(Collider2D, Collider2D)> contactos = new HashSet<(Collider2D, Collider2D)>();
 
-        public static void IgnoreCollision(Collider2D collider1, Collider2D collider2, bool ignore = true)
-        {
-            if (ignore) ignorados.Add((collider1, collider2));
-            else ignorados.Remove((collider1, collider2));
-        }
+        public static void IgnoreCollision(Collider2D collider1, Collider2D collider2) => ignorados.Add((collider1, collider2));
 
         /// <summary>The engine's collision matrix, a project setting kept across scene loads.</summary>
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) =>
-            capasIgnoradas[layer1, layer2] = capasIgnoradas[layer2, layer1] = ignore;
+        public static void IgnoreLayerCollision(int layer1, int layer2) =>
+            capasIgnoradas[layer1, layer2] = capasIgnoradas[layer2, layer1] = true;
 
         static bool Ignorados(Collider2D a, Collider2D b) =>
             ignorados.Contains((a, b)) || ignorados.Contains((b, a)) || capasIgnoradas[a.gameObject.layer, b.gameObject.layer];
@@ -133,7 +127,7 @@ namespace UnityEngine
                 float t = Math.Max(entrada, 0f);
                 if (t > mejor) continue;
                 mejor = t;
-                golpe = new RaycastHit2D { collider = c, distance = t, point = origin + d * t };
+                golpe = new RaycastHit2D { collider = c };
             }
             return golpe;
         }

@@ -70,7 +70,6 @@ namespace UnityEngine
             if (escenaPendiente >= 0) CargarEscena(escenaPendiente);
             Input.SiguienteFrame();
             frame++;
-            Time.frameCount = frame;
             Time.deltaTime = paso * Time.timeScale;
             hora += Time.deltaTime;
             Time.time = (float)hora;

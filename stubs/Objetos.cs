@@ -41,7 +41,6 @@ namespace UnityEngine
             Motor.Agregar(this);
         }
 
-        public bool activeSelf => activo;
         public bool activeInHierarchy => activo && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         public void SetActive(bool value) => activo = value;
 

@@ -63,8 +63,6 @@ namespace UnityEngine.Rendering
     public class ClampedFloatParameter
     {
         public float value;
-        public readonly float min, max;
-        public ClampedFloatParameter(float value, float min, float max) { this.value = value; this.min = min; this.max = max; }
     }
 }
 
@@ -72,7 +70,7 @@ namespace UnityEngine.Rendering.Universal
 {
     public class ColorAdjustments : UnityEngine.Rendering.VolumeComponent
     {
-        public UnityEngine.Rendering.ClampedFloatParameter saturation = new UnityEngine.Rendering.ClampedFloatParameter(0f, -100f, 100f);
+        public UnityEngine.Rendering.ClampedFloatParameter saturation = new UnityEngine.Rendering.ClampedFloatParameter();
     }
 
     public class Vignette : UnityEngine.Rendering.VolumeComponent { }

@@ -11,7 +11,6 @@ namespace UnityEngine
         public static float deltaTime;
         public static float time;
         public static float timeScale = 1f;
-        public static int frameCount;
     }
 
     /// <summary>Set by the host; 1080 unless set.</summary>
@@ -25,7 +24,6 @@ namespace UnityEngine
         static readonly System.Random generador = new System.Random();
         public static float Range(float minInclusive, float maxInclusive) =>
             minInclusive + (float)generador.NextDouble() * (maxInclusive - minInclusive);
-        public static int Range(int minInclusive, int maxExclusive) => generador.Next(minInclusive, maxExclusive);
     }
 
     /// <summary>Editor drawing; draws nothing here.</summary>
