@@ -108,8 +108,9 @@ public static class Programa
         if (valor != null)
         {
             FieldInfo f = destino.GetType().GetField(ultimo);
+            PropertyInfo p = destino.GetType().GetProperty(ultimo);
             if (f != null) f.SetValue(destino, Convertir(valor, f.FieldType));
-            else destino.GetType().GetProperty(ultimo).SetValue(destino, Convertir(valor, destino.GetType().GetProperty(ultimo).PropertyType));
+            else p.SetValue(destino, Convertir(valor, p.PropertyType));
             return null;
         }
         return $"{camino} = {Leer(destino, ultimo)}";

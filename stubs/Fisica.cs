@@ -151,24 +151,26 @@ namespace UnityEngine
         internal static void Paso(float dt)
         {
             List<Collider2D> colliders = Colliders();
+            List<Rigidbody2D> cuerpos = colliders.Select(c => c.Cuerpo()).ToList();
             foreach (Rigidbody2D rb in Motor.Vivos().SelectMany(g => g.components.OfType<Rigidbody2D>()).ToList())
             {
                 rb.velocity += gravity * (rb.gravityScale * dt);
                 rb.transform.position += (Vector3)(rb.velocity * dt);
                 foreach (BoxCollider2D propio in rb.gameObject.components.OfType<BoxCollider2D>().Where(c => c.enabled && !c.isTrigger))
-                    foreach (Collider2D otro in colliders)
-                        if (!otro.isTrigger && otro.Cuerpo() != rb && !Ignorados(propio, otro)) Empujar(rb, propio.Limites(), otro.Limites());
+                    for (int i = 0; i < colliders.Count; i++)
+                        if (!colliders[i].isTrigger && cuerpos[i] != rb && !Ignorados(propio, colliders[i])) Empujar(rb, propio.Limites(), colliders[i].Limites());
             }
 
+            // The bodies have moved: each box is taken once for the trigger pairs.
+            List<Caja> cajas = colliders.Select(c => c.Limites()).ToList();
             HashSet<(Collider2D, Collider2D)> actuales = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider2D a = colliders[i], b = colliders[j];
                     if (!a.isTrigger && !b.isTrigger) continue;
-                    Rigidbody2D ca = a.Cuerpo(), cb = b.Cuerpo();
-                    if (ca == cb || Ignorados(a, b)) continue;
-                    if (a.Limites().Solapa(b.Limites())) actuales.Add((a, b));
+                    if (cuerpos[i] == cuerpos[j] || Ignorados(a, b)) continue;
+                    if (cajas[i].Solapa(cajas[j])) actuales.Add((a, b));
                 }
             foreach ((Collider2D a, Collider2D b) in actuales)
                 Contacto(a, b, contactos.Contains((a, b)) ? "OnTriggerStay2D" : "OnTriggerEnter2D");

@@ -67,7 +67,6 @@ namespace UnityEngine
 
         static void Frame()
         {
-            if (escenaPendiente >= 0) CargarEscena(escenaPendiente);
             Input.SiguienteFrame();
             frame++;
             Time.deltaTime = paso * Time.timeScale;

@@ -48,15 +48,7 @@ public abstract class PruebaDelNivel
     }
 
     /// <summary>Reads a private field, as the inspector shows it.</summary>
-    protected static object Campo(object objeto, string nombre)
-    {
-        for (System.Type t = objeto.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(nombre, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) return f.GetValue(objeto);
-        }
-        return null;
-    }
+    protected static object Campo(object objeto, string nombre) => Nivel.Campo(objeto, nombre).GetValue(objeto);
 
     /// <summary>Calls a method by name, private too, as an animation event does.</summary>
     protected static void Evento(object objeto, string metodo) =>
