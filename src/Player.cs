@@ -139,6 +139,7 @@ public class Player : Characters
             // Cleared at once so the same shot cannot queue twice; only RecargarArco sets it back
             // to true.
             puedeDisparar = false;
+            usaArco = false;
             inputBuffer.Enqueue("shot");
             Invoke("QuitAction", 0.2f);
         }

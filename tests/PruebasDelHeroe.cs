@@ -218,6 +218,14 @@ public class PruebasDelHeroe : PruebaDelNivel
         Jugar(2);
         Assert.Equal(Player.PlayerState.Quieto, heroe.nuevoEstado);
 
+        // The last arrow shot crouched: standing up with nothing held shoots nothing.
+        ataques.carcajActual = 1;
+        Jugar(10, "Vertical=-1");
+        Jugar(1, "Vertical=-1", "Fire 3");
+        Jugar(20, "Vertical=-1");
+        Jugar(30);
+        Assert.Equal((Player.PlayerState.Quieto, "Idle", 0), (heroe.nuevoEstado, Estado("Licarion"), ataques.carcajActual));
+
         ataques.carcajActual = 1;
         Jugar(12, "Jump");
         Jugar(1, "Fire 3");
