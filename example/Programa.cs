@@ -65,7 +65,7 @@ public static class Programa
         GameObject heroe = GameObject.Find("Licarion");
         Player p = heroe.GetComponent<Player>();
         Estadisticas e = heroe.GetComponent<Estadisticas>();
-        string texto = $"t={Time.time:0.00} Licarion {p.nuevoEstado} \"{p.animator.estadoActual}\" pos={(Vector2)heroe.transform.position}"
+        string texto = $"t={Time.time:0.00} Licarion {p.nuevoEstado} \"{heroe.GetComponent<Animator>().estadoActual}\" pos={(Vector2)heroe.transform.position}"
             + $" vel={heroe.GetComponent<Rigidbody2D>().velocity} salud={e.saludActual} magia={e.magiaActual}"
             + $" aguante={e.aguanteActual:0.#} flechas={heroe.GetComponent<Ataques>().carcajActual}";
         foreach (Characters c in UnityEngine.Object.FindObjectsOfType<Characters>().Where(c => !(c is Player)))
@@ -77,11 +77,12 @@ public static class Programa
     {
         string camino = orden, valor = null;
         string[] argumentos = null;
-        int parentesis = orden.IndexOf('(');
-        if (parentesis >= 0)
+        // Only a trailing (...) is a call: a copy's name, "Flecha(Clone)", holds parentheses too.
+        if (orden.EndsWith(")"))
         {
+            int parentesis = orden.LastIndexOf('(');
             camino = orden[..parentesis];
-            string dentro = orden[(parentesis + 1)..orden.LastIndexOf(')')].Trim();
+            string dentro = orden[(parentesis + 1)..^1].Trim();
             argumentos = dentro.Length == 0 ? new string[0] : dentro.Split(',');
         }
         else if (orden.Contains('='))

@@ -9,19 +9,16 @@ public class PruebasDelResto : PruebaDelNivel
     [Fact]
     public void Trabajo26_ElControladorBasicoDetectaSueloConTiempoDeCoyoteYGuardaElSalto()
     {
-        BasicCharacterController2D basico = Nivel.Personaje<BasicCharacterController2D>("Ciudadano", Characters.Personajes.Ciudadano, -18f, 0,
-            Nivel.ControladorDePersonaje(null), g => new (string, object)[]
-            {
-                ("pies2", Nivel.Hijo(g, "Pies2", 0f, -0.9f)), ("capaDeSuelo2", (LayerMask)(1 << Nivel.capaTerreno)),
-            });
-        Jugar(2);
+        BasicCharacterController2D basico = De<BasicCharacterController2D>("Ciudadano");
         Assert.Equal((true, true), (basico.detectaSuelo2, basico.puedeSaltar));
 
-        Colocar(basico, -18f, 20f);
-        Jugar(5);
+        // Up held: the one-way platform lets the citizen drop through to the ground.
+        Jugar(12, "UpArrow");
         Assert.Equal((false, true), (basico.detectaSuelo2, basico.puedeSaltar));
-        Jugar(2);
+        Jugar(6, "UpArrow");
         Assert.False(basico.puedeSaltar);
+        Jugar(10, "UpArrow");
+        Assert.Equal((true, true, 0.9f), (basico.detectaSuelo2, basico.puedeSaltar, basico.transform.position.y));
 
         Queue<string> guardados = (Queue<string>)Campo(basico, "inputBuffer");
         Jugar(1, "Jump");
