@@ -451,9 +451,9 @@ public class Characters : MonoBehaviour
         // Cancelling a pending patrol wait stops Esperar from later setting estado back to
         // Deambulando in the middle of a chase.
         if (ultimaEspera != null) StopCoroutine(ultimaEspera);
-        // The speed grows by multiplicador on every call. The initial state restores
-        // velocidadInicial each frame before it can be called again.
-        velocidad = velocidad * multiplicador;
+        // The chase speed is always velocidadInicial times multiplicador, however often it is
+        // called.
+        velocidad = velocidadInicial * multiplicador;
         estado = Estados.Persiguiendo;
     }
 
@@ -710,9 +710,8 @@ public class Characters : MonoBehaviour
         // death sound never repeats.
         if (vidaActual <= 0) return;
         vidaActual -= daño;
-        // Being hit from outside the aggro box still starts a chase. Provocar multiplies velocidad
-        // each time it is called, and the value is only restored on return to the initial state or
-        // in Regresar.
+        // Being hit from outside the aggro box still starts a chase, at the chase speed Provocar
+        // sets.
         if(!veJugador) Provocar();
         SoundManager.CrearSonido(audioClips[0], transform.position, true);
 

@@ -73,7 +73,9 @@ public class CinemachineShake : MonoBehaviour
 
     public void Shake(float intensity, float time)
     {
-        // Only the latest coroutine is kept, so StopShake stops only that one.
+        // The running shake is stopped first, so its end cannot cut the new one short; StopShake
+        // stops the latest one.
+        if (ultimoShake != null) StopCoroutine(ultimoShake);
         ultimoShake = StartCoroutine(IniciarEfectoShake(intensity, time));
     }
 

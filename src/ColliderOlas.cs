@@ -46,7 +46,7 @@ public class ColliderOlas : MonoBehaviour
 
     private IEnumerator Destruir(GameObject g)
     {
-        yield return new WaitForSeconds(155.15f);
+        yield return new WaitForSeconds(0.15f);
         Destroy(g);
     }
 }

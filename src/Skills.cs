@@ -71,9 +71,10 @@ public class Skills : MonoBehaviour
 
     void CuracionDemeter()
     {
-        // Checks neither favor nor magic. It still spends a magic point when favorDemeter is
-        // outside 1 to 3, and magic can drop below zero.
+        // Like the other skills, it needs the god's favor and a magic point.
         if (estadisticas.saludActual == estadisticas.saludMax) return;
+        if (gods.favorDemeter < 1) return;
+        if (estadisticas.magiaActual < 1) return;
 
         StartSkill();
         // A zero wait still yields once, so the Skill state lasts until the next frame.

@@ -350,21 +350,34 @@ public class PruebasDelHeroe : PruebaDelNivel
         Assert.Equal(105, esqueleto.vidaActual);
         Jugar(200);
         Assert.Null(GameObject.Find("Ola Derecha(Clone)"));
+
+        // A wave that meets ground, the low obstacle at x = 37.5, is gone 0.15 s later.
+        Colocar(heroe, 34f);
+        Jugar(1, "Alpha3");
+        Jugar(14);
+        ola = GameObject.Find("Ola Derecha(Clone)");
+        while (ola.transform.position.x < 36.75f) Jugar(1);
+        Jugar(10);
+        Assert.Null(GameObject.Find("Ola Derecha(Clone)"));
     }
 
     [Fact]
     public void Trabajo12_SinFavorOMagiaNoHayHabilidadNiDosALaVez()
     {
+        estadisticas.saludActual = 3;
+        Jugar(1, "Alpha1");
         Jugar(1, "Alpha2");
         Jugar(1, "Alpha3");
-        Assert.Equal((Player.PlayerState.Quieto, 3), (heroe.nuevoEstado, estadisticas.magiaActual));
+        Assert.Equal((Player.PlayerState.Quieto, 3, 3), (heroe.nuevoEstado, estadisticas.magiaActual, estadisticas.saludActual));
 
+        gods.GodEncounter("Demeter");
         gods.GodEncounter("Atenea");
         gods.GodEncounter("Poseidon");
         estadisticas.magiaActual = 0;
+        Jugar(1, "Alpha1");
         Jugar(1, "Alpha2");
         Jugar(1, "Alpha3");
-        Assert.Equal(Player.PlayerState.Quieto, heroe.nuevoEstado);
+        Assert.Equal((Player.PlayerState.Quieto, 0, 3), (heroe.nuevoEstado, estadisticas.magiaActual, estadisticas.saludActual));
 
         estadisticas.magiaActual = 2;
         Jugar(1, "Alpha2");
