@@ -113,6 +113,16 @@ public class PruebasDelHeroe : PruebaDelNivel
         Colocar(heroe, 0f);
         Jugar(50);
         Assert.Equal((Player.PlayerState.Quieto, "Idle"), (heroe.nuevoEstado, Estado("Licarion")));
+
+        // The skeleton stands in both circles and is hurt once; the archer, in the second only, too.
+        Characters arquero = De<Characters>("Arquero");
+        esqueleto.estado = arquero.estado = Characters.Estados.Stop;
+        Colocar(esqueleto, 9f);
+        Colocar(arquero, 9.8f);
+        Colocar(heroe, 8f);
+        Jugar(1, "Fire 1");
+        Jugar(10);
+        Assert.Equal((100, 110), (esqueleto.vidaActual, arquero.vidaActual));
     }
 
     [Fact]
