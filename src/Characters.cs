@@ -253,7 +253,7 @@ public class Characters : MonoBehaviour
         else
         {
             // The OverlapBox uses radioDePies as a full width and height, not as a radius.
-            detectaSuelo = detectaSuelo = Physics2D.OverlapBox(pies.position, radioDePies, 0f, capaDeTerreno) ? true : false;
+            detectaSuelo = Physics2D.OverlapBox(pies.position, radioDePies, 0f, capaDeTerreno) ? true : false;
 
             #region SALTO SOLO DE NPCs
             ControlSaltoNPC();
@@ -612,7 +612,7 @@ public class Characters : MonoBehaviour
 
         if (rb2d.velocity.x > 0.1f)
         {
-            transform.localScale = new Vector3(Mathf.Abs(1f), 1f, 1f);
+            transform.localScale = new Vector3(1f, 1f, 1f);
         }
 
         if (npc)
@@ -634,7 +634,7 @@ public class Characters : MonoBehaviour
 
         if (rb2d.velocity.x < -0.1f)
         {
-            transform.localScale = new Vector3(-Mathf.Abs(1f), 1f, 1f);
+            transform.localScale = new Vector3(-1f, 1f, 1f);
         }
 
         if (npc)
