@@ -72,7 +72,6 @@ public class Ataques : MonoBehaviour
         // One list covers both hit circles so that a collider overlapping both zones is counted
         // only once.
         List<Collider2D> detectados = new List<Collider2D>();
-        detectados.Clear();
 
         //Sonido de ataque
         if(ligero == true)

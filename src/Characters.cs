@@ -558,7 +558,6 @@ public class Characters : MonoBehaviour
     void AtaqueEnemigo()
     {
         List<Collider2D> listaColisiones = new List<Collider2D>();
-        listaColisiones.Clear();
         Collider2D[] objetos = Physics2D.OverlapCircleAll(enemyImpactZone.position, enemyHitRadius, capaDeJugador);
         Collider2D[] objetosB = Physics2D.OverlapCircleAll(enemyImpactZoneB.position, enemyHitRadius, capaDeJugador);
 
