@@ -6,9 +6,9 @@ public class BasicCharacterController2D : Characters
 {
     [Header("Deteccion de suelo")]
     [SerializeField]
-    protected UnityEngine.Transform pies2;
+    protected Transform pies2;
     [SerializeField]
-    protected UnityEngine.Vector2 radioDePies2 = new Vector2(0.55f, 0.7f);
+    protected Vector2 radioDePies2 = new Vector2(0.55f, 0.7f);
     [SerializeField]
     protected LayerMask capaDeSuelo2;
     [Header("Acciones")]

@@ -9,7 +9,7 @@ public class Camara : MonoBehaviour
     void Start()
     {
         // Only a height of exactly 768 uses size768; every other height uses size.
-        if(UnityEngine.Screen.height == 768)
+        if(Screen.height == 768)
         {
             GetComponent<Camera>().orthographicSize = size768;
         }
