@@ -428,7 +428,7 @@ public class Player : Characters
             #endregion
 
             #region DISPAROS
-            case (PlayerState.Disparo):
+            case PlayerState.Disparo:
                 GetAnim();
                 rb2d.velocity = new Vector2(0, rb2d.velocity.y);
                 
@@ -441,7 +441,7 @@ public class Player : Characters
                 }
                 break;
 
-            case (PlayerState.Disparo_aire):
+            case PlayerState.Disparo_aire:
                 GetAnim();
                 control.Movimiento(true, false);
 
@@ -482,7 +482,7 @@ public class Player : Characters
                 }
                 break;
 
-            case (PlayerState.Disparo_agachado):
+            case PlayerState.Disparo_agachado:
                 GetAnim();
                 if (animatorState.normalizedTime >= 1)
                 {
