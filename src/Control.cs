@@ -140,20 +140,20 @@ public class Control : MonoBehaviour
     /// Clears the current velocity, then faces the hit and is thrown away from it. If both x values
     /// are equal, no impulse is applied.
     /// </summary>
-    public void Rebote(Vector3 player, Vector3 hit)
+    public void Rebote(Vector3 jugador, Vector3 hit)
     {
         Vector2 velocidad_rebote_g = new Vector2(velocidadRebote.x, velocidadRebote.y);
         Vector2 velocidad_rebote_l = new Vector2(-velocidadRebote.x, velocidadRebote.y);
 
         rb2d.velocity = new Vector2(0, 0);
-        if (player.x > hit.x)
+        if (jugador.x > hit.x)
         {
             transform.localScale = new Vector3(-1f, 1f, 1f);
             rb2d.AddForce(velocidad_rebote_g, ForceMode2D.Impulse);
         }
         else
         {
-            if (player.x < hit.x)
+            if (jugador.x < hit.x)
             {
                 transform.localScale = new Vector3(1f, 1f, 1f);
                 rb2d.AddForce(velocidad_rebote_l, ForceMode2D.Impulse);
